@@ -18,6 +18,7 @@ namespace LanguageServerProxy.Root
             // desktop one; in each case the arguments passed on are null.
             Bind<CommandLineArguments>().ToMethod(_ => new CommandLineArguments(
                (Avalonia.Application.Current?.ApplicationLifetime as IClassicDesktopStyleApplicationLifetime)?.Args));
+            Bind<LanguageServerProxy>().ToSelf().InSingletonScope();
         }
     }
 }
