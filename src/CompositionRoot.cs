@@ -45,13 +45,9 @@ namespace LanguageServerProxy.Root
             _gateway = kernel.Get<LanguageServerGateway>();
         }
 
-        /// <summary>
-        /// The cast fails with InvalidCastException if the resolved proxy does not derive from
-        /// BaseReplyAgent of ILanguageServerMessage.
-        /// </summary>
         public Task Send(ILanguageServerMessage message)
         {
-            return ((BaseReplyAgent<ILanguageServerMessage>)_proxy).Send(message);
+            return _proxy.Send(message);
         }
 
         /// <summary>
@@ -64,14 +60,14 @@ namespace LanguageServerProxy.Root
 
         public StopWaiting Stop()
         {
-            return ((BaseReplyAgent<ILanguageServerMessage>)_proxy).Stop();
+            return _proxy.Stop();
         }
 
-        public string Name { get => ((BaseReplyAgent<ILanguageServerMessage>)_proxy).Name; }
+        public string Name { get => _proxy.Name; }
 
         public Task<TResult> Ask<TResult>(ILanguageServerMessage message)
         {
-            return ((BaseReplyAgent<ILanguageServerMessage>)_proxy).Ask<TResult>(message);
+            return _proxy.Ask<TResult>(message);
         }
 
         /// <summary>
