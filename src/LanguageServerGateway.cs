@@ -9,9 +9,10 @@ public class LanguageServerGateway(LanguageServerProxy proxy, Root.CommandLineAr
     private readonly Dictionary<Guid, (string Uri, string Text)> _controls = new();
     private int _version;
 
-    public async Task<Guid> RegisterControl(ChannelProperty channelProperty, string allInputText)
+    public Task<Guid> RegisterControl(ChannelProperty channelProperty, string allInputText) => Open(Guid.NewGuid(), channelProperty, allInputText);
+
+    private async Task<Guid> Open(Guid controlUId, ChannelProperty channelProperty, string allInputText)
     {
-        var controlUId = Guid.NewGuid();
         var uri = $"channel:/{channelProperty.Location.Path}/{channelProperty.Name}/{controlUId}";
         _controls[controlUId] = (uri, allInputText);
         await proxy.Send(Message("didOpen", new { textDocument = new { uri, languageId = arguments.LanguageServer[0], version = ++_version, text = allInputText } }));
@@ -52,9 +53,13 @@ public class LanguageServerGateway(LanguageServerProxy proxy, Root.CommandLineAr
         return completion;
     }
 
-    public Task UpdateControl(Guid controlUId, ChannelProperty channelProperty, string allInputText) => throw new NotSupportedException();
+    public async Task UpdateControl(Guid controlUId, ChannelProperty channelProperty, string allInputText)
+    {
+        await UnregisterControl(controlUId);
+        await Open(controlUId, channelProperty, allInputText);
+    }
 
-    public void Reset() => throw new NotSupportedException();
+    public void Reset() => Task.WaitAll(_controls.Keys.ToArray().Select(UnregisterControl));
 
     private static Messages.LanguageServerMessage Message(string method, object parameters) => new("textDocument/" + method, parameters);
 }
